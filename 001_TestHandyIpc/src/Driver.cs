@@ -10,18 +10,28 @@ namespace TestHandyIpc
     /// </summary>
     public class Driver : IDriver
     {
+        private readonly ConcurrentDictionary<uint, byte> _memery = new ConcurrentDictionary<uint, byte>();
+
         public float AddFloat(float x, float y)
         {
             return x + y;
         }
         public byte[] ReadMemery(uint addr, uint lens)
         {
-            throw new NotSupportedException();
+            var data = new byte[lens];
+            for (uint i = 0; i < lens; i++)
+            {
+                _memery.TryGetValue(addr + i, out data[i]);
+            }
+            return data;
         }
 
         public void WriteMemery(uint addr, byte[] data)
         {
-            throw new NotSupportedException();
+            for (uint i = 0; i < data.Length; i++)
+            {
+                _memery[addr + i] = data[i];
+            }
         }
     }
 }

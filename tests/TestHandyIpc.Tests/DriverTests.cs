@@ -29,6 +29,14 @@ namespace TestHandyIpc.Tests
         }
 
         [Fact]
+        public void ReadMemeryAnswersWhatWriteMemeryStored()
+        {
+            var driver = ResolveServedDriver();
+            driver.WriteMemery(0x1000, new byte[] { 7, 8, 9 });
+            Assert.Equal(new byte[] { 7, 8, 9, 0 }, driver.ReadMemery(0x1000, 4));
+        }
+
+        [Fact]
         public async Task DispatcherRejectsAnUnknownMethodAndAMissingRequest()
         {
             var serializer = new JsonSerializer();
