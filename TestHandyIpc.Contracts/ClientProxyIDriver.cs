@@ -12,7 +12,7 @@ namespace TestHandyIpc.Contracts
     [DebuggerNonUserCode]
     [Obfuscation(Exclude = true)]
     [EditorBrowsable(EditorBrowsableState.Never)]
-    public class ClientProxyIDriver : TestHandyIpc.Contracts.IDriver
+    public class ClientProxyIDriver : IDriver
     {
         private readonly Sender _sender;
 
@@ -30,7 +30,7 @@ namespace TestHandyIpc.Contracts
             _serializer = serializer;
             _key = key;
         }
-        float global::TestHandyIpc.Contracts.IDriver.AddFloat(float x_, float y_)
+        float IDriver.AddFloat(float x_, float y_)
         {
             // The method string must match the dispatcher's case label exactly, spacing included,
             // or the server throws for no matching method.
@@ -53,7 +53,7 @@ namespace TestHandyIpc.Contracts
             return res;
         }
 
-        void global::TestHandyIpc.Contracts.IDriver.WriteMemery(uint addr_, byte[] data_)
+        void IDriver.WriteMemery(uint addr_, byte[] data_)
         {
             var data = new Request(_serializer, "WriteMemery(uint, byte[])")
             {
@@ -81,7 +81,7 @@ namespace TestHandyIpc.Contracts
         /// The address and length go across unchanged; the returned array is whatever the server's
         /// implementation produced.
         /// </summary>
-        byte[] global::TestHandyIpc.Contracts.IDriver.ReadMemery(uint addr_, uint lens_)
+        byte[] IDriver.ReadMemery(uint addr_, uint lens_)
         {
             var data = new Request(_serializer, "ReadMemery(uint, uint)")
             {

@@ -10,7 +10,7 @@ namespace TestHandyIpc.Contracts
     [DebuggerNonUserCode]
     [Obfuscation(Exclude = true)]
     [EditorBrowsable(EditorBrowsableState.Never)]
-    public class ServerProxyIDriver : TestHandyIpc.Contracts.IDriver
+    public class ServerProxyIDriver : IDriver
     {
         /// <summary>
         /// Calls are forwarded unchanged to the wrapped implementation, adding no checks.
@@ -25,17 +25,17 @@ namespace TestHandyIpc.Contracts
         /// <summary>
         /// Each member passes its arguments straight through and returns the wrapped result as is.
         /// </summary>
-        float global::TestHandyIpc.Contracts.IDriver.AddFloat(float x_, float y_)
+        float IDriver.AddFloat(float x_, float y_)
         {
             return _instance.AddFloat(x_, y_);
         }
 
-        void global::TestHandyIpc.Contracts.IDriver.WriteMemery(uint addr_, byte[] data_)
+        void IDriver.WriteMemery(uint addr_, byte[] data_)
         {
             _instance.WriteMemery(addr_, data_);
         }
 
-        byte[] global::TestHandyIpc.Contracts.IDriver.ReadMemery(uint addr_, uint lens_)
+        byte[] IDriver.ReadMemery(uint addr_, uint lens_)
         {
             return _instance.ReadMemery(addr_, lens_);
         }
