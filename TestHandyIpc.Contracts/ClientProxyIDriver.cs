@@ -34,7 +34,7 @@ namespace TestHandyIpc.Contracts
         {
             // The method string must match the dispatcher's case label exactly, spacing included,
             // or the server throws for no matching method.
-            var data = new Request(_serializer, "AddFloat(float, float)")
+            var request = new Request(_serializer, "AddFloat(float, float)")
             {
                 Name = _key,
                 ArgumentTypes = new Type[]
@@ -48,14 +48,14 @@ namespace TestHandyIpc.Contracts
             };
             // Blocks until the sender returns the raw response bytes; the call is synchronous for
             // the caller.
-            var v1 = _sender.Invoke(data.ToBytes());
-            var res = GeneratorHelper.UnpackResponse<float>(v1, _serializer);
+            var response = _sender.Invoke(request.ToBytes());
+            var res = GeneratorHelper.UnpackResponse<float>(response, _serializer);
             return res;
         }
 
         void IDriver.WriteMemery(uint addr_, byte[] data_)
         {
-            var data = new Request(_serializer, "WriteMemery(uint, byte[])")
+            var request = new Request(_serializer, "WriteMemery(uint, byte[])")
             {
                 Name = _key,
                 ArgumentTypes = new Type[]
@@ -67,10 +67,10 @@ namespace TestHandyIpc.Contracts
                     addr_, data_
                 }
             };
-            var v1 = _sender.Invoke(data.ToBytes());
+            var response = _sender.Invoke(request.ToBytes());
             // A void method still gets a response, and it must be the Unit signal; anything else
             // is treated as a protocol error.
-            var res = GeneratorHelper.UnpackResponse<byte[]>(v1, _serializer);
+            var res = GeneratorHelper.UnpackResponse<byte[]>(response, _serializer);
             if (!Signals.IsUnit(res))
             {
                 throw new InvalidOperationException("A method that returns void type must responses the Unit object.");
@@ -83,7 +83,7 @@ namespace TestHandyIpc.Contracts
         /// </summary>
         byte[] IDriver.ReadMemery(uint addr_, uint lens_)
         {
-            var data = new Request(_serializer, "ReadMemery(uint, uint)")
+            var request = new Request(_serializer, "ReadMemery(uint, uint)")
             {
                 Name = _key,
                 ArgumentTypes = new Type[]
@@ -95,8 +95,8 @@ namespace TestHandyIpc.Contracts
                     addr_, lens_
                 }
             };
-            var v1 = _sender.Invoke(data.ToBytes());
-            var res = GeneratorHelper.UnpackResponse<byte[]>(v1, _serializer);
+            var response = _sender.Invoke(request.ToBytes());
+            var res = GeneratorHelper.UnpackResponse<byte[]>(response, _serializer);
             return res;
         }
 

@@ -38,16 +38,16 @@ namespace TestHandyIpc.Contracts
                         // Argument types are set before reading Arguments so the payload is
                         // deserialized into these exact types, which the casts below rely on.
                         request.ArgumentTypes = new[] { typeof(float), typeof(float) };
-                        var x = request.Arguments;
-                        var res = _instance.AddFloat((float)x[0], (float)x[1]);
+                        var arguments = request.Arguments;
+                        var res = _instance.AddFloat((float)arguments[0], (float)arguments[1]);
                         ctx.Output = Response.Value(res, typeof(float), ctx.Serializer);
                         break;
                     }
                 case "WriteMemery(uint, byte[])":
                     {
                         request.ArgumentTypes = new[] { typeof(uint), typeof(byte[]) };
-                        var x = request.Arguments;
-                        _instance.WriteMemery((uint)x[0], (byte[])x[1]);
+                        var arguments = request.Arguments;
+                        _instance.WriteMemery((uint)arguments[0], (byte[])arguments[1]);
                         // Void methods answer with Unit, which the client proxy checks for.
                         ctx.Output = Response.Unit;
                         break;
@@ -55,8 +55,8 @@ namespace TestHandyIpc.Contracts
                 case "ReadMemery(uint, uint)":
                     {
                         request.ArgumentTypes = new[] { typeof(uint), typeof(uint) };
-                        var x = request.Arguments;
-                        var res = _instance.ReadMemery((uint)x[0], (uint)x[1]);
+                        var arguments = request.Arguments;
+                        var res = _instance.ReadMemery((uint)arguments[0], (uint)arguments[1]);
                         ctx.Output = Response.Value(res, typeof(byte[]), ctx.Serializer);
                         break;
                     }
