@@ -49,8 +49,7 @@ namespace TestHandyIpc.Contracts
             // Blocks until the sender returns the raw response bytes; the call is synchronous for
             // the caller.
             var response = _sender.Invoke(request.ToBytes());
-            var res = GeneratorHelper.UnpackResponse<float>(response, _serializer);
-            return res;
+            return GeneratorHelper.UnpackResponse<float>(response, _serializer);
         }
 
         void IDriver.WriteMemery(uint addr_, byte[] data_)
@@ -96,8 +95,7 @@ namespace TestHandyIpc.Contracts
                 }
             };
             var response = _sender.Invoke(request.ToBytes());
-            var res = GeneratorHelper.UnpackResponse<byte[]>(response, _serializer);
-            return res;
+            return GeneratorHelper.UnpackResponse<byte[]>(response, _serializer);
         }
 
     }
